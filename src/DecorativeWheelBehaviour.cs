@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Copies the parent's rotation every frame so the wheel keeps its orientation. parentTransform
+/// must be assigned before Update runs.
+/// </summary>
+public class DecorativeWheelBehaviour : MonoBehaviour {
+	
+	private Transform thisTrabsform;
+	
+	public Transform parentTransform;
+	
+	void Awake () {
+		thisTrabsform=transform;
+	}
+	
+	void Update () {
+		thisTrabsform.rotation=parentTransform.rotation;
+	}
+}
