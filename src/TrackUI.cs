@@ -48,8 +48,8 @@ public class TrackUI : MonoBehaviour
         time = blackScreen.transform.FindChild("Ending Screen").FindChild("Time").GetComponent<Text>();
         circumstance = blackScreen.transform.FindChild("Circumstance").GetComponent<Text>();
 
-        // Race stages hide the timer text; Update only rewrites it on Challenge stages.
-        if (GameFlow.stageType == GameFlow.StageType.Race)
+        // Story stages hide the timer text; Update only rewrites it on Challenge stages.
+        if (GameFlow.stageType == GameFlow.StageType.Story)
             timer.text = string.Empty;
 
         // Cached once so the summary can report distance from the start marker.
