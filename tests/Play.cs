@@ -37,6 +37,13 @@ public abstract class Play : IDisposable
 		foreach (var command in commands) Program.Run(command);
 	}
 
+	/// <summary>From the splash to the track selection screen, with that many coins where given.</summary>
+	protected void Tracks(int coins = -1)
+	{
+		if (coins >= 0) PlayerPrefs.SetInt("GlobalCoins", coins);
+		Run("key Space", "wait 1");
+	}
+
 	protected string Scene => Program.Scenes[Application.loadedLevel];
 
 	/// <summary>The object at a path below UI, as show names it.</summary>

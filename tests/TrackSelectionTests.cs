@@ -4,12 +4,6 @@ using Xunit;
 
 public class TrackSelectionTests : Play
 {
-	void Tracks(int coins = -1)
-	{
-		if (coins >= 0) PlayerPrefs.SetInt("GlobalCoins", coins);
-		Run("key Space", "wait 1");
-	}
-
 	string Shown => At("Level Stats/Track/Actual").GetComponent<Image>().overrideSprite.name;
 
 	[Fact]
