@@ -38,6 +38,7 @@ namespace UnityEngine
 			scenes = sceneNames;
 			builder = sceneBuilder;
 			Load(scenes[0]);
+			playing = false;
 		}
 
 		/// <summary>One frame: Start, fixed steps with physics, Update, coroutines, OnGUI, then a pending scene load.</summary>
