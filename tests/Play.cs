@@ -50,6 +50,10 @@ public abstract class Play : IDisposable
 	protected GameObject At(string path) =>
 		path.Split('/').Aggregate(GameObject.FindGameObjectWithTag("UI").transform, (t, name) => t.FindChild(name)).gameObject;
 
+	/// <summary>The kept object's Music or Sound source.</summary>
+	protected static AudioSource Source(string name) =>
+		GameObject.FindGameObjectWithTag("AsynchroneLogic").transform.FindChild(name).GetComponent<AudioSource>();
+
 	protected string TextAt(string path) => At(path).GetComponent<UnityEngine.UI.Text>().text;
 
 	public void Dispose()

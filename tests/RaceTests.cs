@@ -39,15 +39,17 @@ public class RaceTests : Play
 	}
 
 	[Fact]
-	public void TheTutorialNearlyStopsTimeUntilClosedAndTheStoryMusicPlays()
+	public void TheVehicleSpawnsWithItsSavedStatsTheTutorialNearlyStopsTimeAndTheStoryMusicPlays()
 	{
+		PlayerPrefs.SetInt("BasicBattery", 2);
 		Tracks();
 		Run("tap PlayStory", "wait 1", "tap Play", "tap PlayVideoAcceptDeny false", "wait 1", "tap Acceleration", "wait 1");
+		Assert.Equal(122, Vehicle.totalBattery, 3);
 		Assert.True(At("TutorialScreen").activeSelf);
 		Assert.True(X < 0.01f);
 		Run("tap CloseTutorial", "wait 1");
 		Assert.True(X > 0.3f);
-		var music = GameObject.FindGameObjectWithTag("AsynchroneLogic").transform.FindChild("Music").GetComponent<AudioSource>();
+		var music = Source("Music");
 		Assert.Equal("Story", music.clip.name);
 	}
 
@@ -127,6 +129,7 @@ public class RaceTests : Play
 		Race("PlayChallenge");
 		Run("wait 2.1");
 		Assert.Equal("00 : 02", TextAt("Time"));
+		Assert.Equal("Challenge", Source("Music").clip.name);
 		foreach (var (time, record, medal, image) in new[] { (120f, 120, 0, ""), (119.9f, 119, 1, "MedalBronze"), (125f, 119, 1, ""),
 			(95f, 95, 1, "MedalBronze"), (94.9f, 94, 2, "MedalSilver"), (74.9f, 74, 3, "MedalGold") })
 		{
@@ -192,7 +195,7 @@ public class RaceTests : Play
 		Assert.Equal(x, X, 2);
 		Run("slide \"Pause Screen/Options/Music Bar\" 0.3", "tap MusicScroll Music", "tap Mute Sound", "tap CloseOptions", "wait 1");
 		Assert.True(X > x + 0.5f);
-		Assert.Equal(0.3f, GameObject.FindGameObjectWithTag("AsynchroneLogic").transform.FindChild("Music").GetComponent<AudioSource>().volume, 1);
+		Assert.Equal(0.3f, Source("Music").volume, 1);
 		Assert.Equal(0, PlayerPrefs.GetFloat("SoundVolume"));
 		Run("tap ResetStage", "wait 0.1");
 		Assert.True(X < 0.1f);
@@ -214,7 +217,7 @@ public class RaceTests : Play
 		coin.SendMessage("OnTriggerEnter2D", player);
 		Assert.Equal(5, Vehicle.coinsCollected);
 		Assert.False(coin.activeSelf);
-		Assert.Equal("Coin", GameObject.FindGameObjectWithTag("AsynchroneLogic").transform.FindChild("Sound").GetComponent<AudioSource>().clip.name);
+		Assert.Equal("Coin", Source("Sound").clip.name);
 	}
 
 	[Fact]

@@ -173,7 +173,7 @@ public class TrackSelectionTests : Play
 	{
 		PlayerPrefs.SetFloat("MusicVolume", 0.5f);
 		Tracks();
-		var music = GameObject.FindGameObjectWithTag("AsynchroneLogic").transform.FindChild("Music").GetComponent<AudioSource>();
+		var music = Source("Music");
 		Assert.Equal("MainMenu", music.clip.name);
 		Assert.InRange(music.volume, 0.4f, 0.6f);
 	}
