@@ -52,7 +52,7 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<object, object> copies)
 		{
 			if (value is GameObject[] objects)
-				return objects.Select(o => o != null && copies.ContainsKey(o) ? (GameObject)copies[o] : o).ToArray();
+				return objects.Select(o => (GameObject)Remap(o, copies)).ToArray();
 			return value is Object && copies.TryGetValue(value, out var copy) ? copy : value;
 		}
 
