@@ -109,14 +109,8 @@ public static class Program
 			var target = component.GetType().GetMethod(method);
 			if (target == null) continue;
 			var parameters = target.GetParameters();
-			try
-			{
-				target.Invoke(component, parameters.Length == 0 ? null : new[] { Convert.ChangeType(argument, parameters[0].ParameterType) });
-			}
-			catch (System.Reflection.TargetInvocationException e)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException);
-			}
+			target.Invoke(component, System.Reflection.BindingFlags.DoNotWrapExceptions, null,
+				parameters.Length == 0 ? null : new[] { Convert.ChangeType(argument, parameters[0].ParameterType) }, null);
 			return;
 		}
 		Console.WriteLine("no button calls " + method);

@@ -111,14 +111,7 @@ namespace UnityEngine
 			if (!methods.TryGetValue((type, name), out var method))
 				methods[(type, name)] = method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == name);
 			if (method == null) return;
-			try
-			{
-				method.Invoke(component, method.GetParameters().Length == 0 ? null : new[] { value });
-			}
-			catch (TargetInvocationException e)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException);
-			}
+			method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : new[] { value }, null);
 		}
 	}
 
