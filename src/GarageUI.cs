@@ -205,6 +205,7 @@ public class GarageUI : MonoBehaviour
 
     private void Update()
     {
+#if UNITY_EDITOR
         //DEBUG
         //Money cheat
         if (Input.GetKeyDown(KeyCode.C))
@@ -245,6 +246,7 @@ public class GarageUI : MonoBehaviour
                 GameGlobals.challengeMedals[i] = 3;
             }
         }
+#endif
 
         //Ads
         if (ads.IsAdReady())

@@ -147,18 +147,14 @@ public class GarageTests : Play
 	}
 
 	[Fact]
-	public void DebugKeysGiveCoinsMaxTheVehicleAndUnlockAll()
+	public void TheEditorsDebugKeysChangeNothingInPlay()
 	{
 		Garage();
-		Run("key C");
-		Assert.Equal(1000000, GameGlobals.coins);
-		Run("key M");
-		Assert.Equal(5, PlayerPrefs.GetInt("BasicEngine"));
-		Assert.Equal(3, PlayerPrefs.GetInt("BasicWings"));
-		Assert.Equal("MAXED", Cost("Engine"));
-		Run("key U");
-		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 1, 1 }, GameGlobals.unlockedVehicle);
-		Assert.Equal(3, GameGlobals.challengeMedals[7]);
+		Run("key C", "key M", "key U", "wait 0.1");
+		Assert.Equal("0", TextAt("Coins Panel/Text"));
+		Assert.Equal("150", Cost("Engine"));
+		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0, 0, 0 }, GameGlobals.unlockedVehicle);
+		Assert.Equal(0, GameGlobals.challengeMedals[7]);
 	}
 
 	[Fact]
