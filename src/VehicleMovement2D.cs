@@ -61,6 +61,7 @@ public class VehicleMovement2D : MonoBehaviour
     private Rigidbody2D[] wheelCollider;
     private float[] wheelRadius;
     private float[] wheelScale;
+    private float[] wheelMass;
     public GameObject[] wheel;
 
     //Inputs
@@ -126,6 +127,7 @@ public class VehicleMovement2D : MonoBehaviour
         wheelCollider = new Rigidbody2D[wheel.Length];
         wheelRadius = new float[wheel.Length];
         wheelScale = new float[wheel.Length];
+        wheelMass = new float[wheel.Length];
 
         //Feeding Stats
         battery = Resources.Load("Scriptable/Battery/" + displayedName + "Battery") as Battery;
@@ -199,6 +201,7 @@ public class VehicleMovement2D : MonoBehaviour
             // Wheel scale includes the vehicle's own x scale, so scaling the vehicle keeps torque
             // consistent.
             wheelScale[i] = wheel[i].transform.localScale.x * transform.localScale.x;
+            wheelMass[i] = wheelCollider[i].mass;
         }
 
 
@@ -623,7 +626,7 @@ public class VehicleMovement2D : MonoBehaviour
         {
             glideMagnitude = 0f;
             //Revert physics to normal mode
-            body.mass = 1f;
+            body.mass = mass;
             body.drag = 0f;
             body.angularDrag = 0f;
             body.gravityScale = 1f;
@@ -633,7 +636,7 @@ public class VehicleMovement2D : MonoBehaviour
 
             for (int i = 0; i < wheel.Length; i++)
             {
-                wheelCollider[i].mass = 1f;
+                wheelCollider[i].mass = wheelMass[i];
                 wheelCollider[i].drag = 0f;
                 wheelCollider[i].angularDrag = 0f;
                 wheelCollider[i].gravityScale = 1f;

@@ -240,8 +240,9 @@ public class RaceTests : Play
 	}
 
 	[Fact]
-	public void AGlideZoneStartsAGlideAtMostOnceASecondThatLevelsSinksAndEndsAtAContact()
+	public void AGlideZoneStartsAGlideAtMostOnceASecondThatLevelsSinksAndEndsAtAContactThatRestoresTheMasses()
 	{
+		PlayerPrefs.SetInt("BasicWeightRedist", 3);
 		Race();
 		var player = Vehicle.gameObject.AddComponent<BoxCollider2D>();
 		var wheel = Vehicle.wheel[0].AddComponent<CircleCollider2D>();
@@ -260,6 +261,8 @@ public class RaceTests : Play
 		Assert.True(Vehicle.isGliding);
 		Vehicle.gameObject.SendMessage("OnTriggerEnter2D", ground);
 		Assert.False(Vehicle.isGliding);
+		Assert.Equal(1.2f, Vehicle.GetComponent<Rigidbody2D>().mass, 3);
+		Assert.Equal(0.25f, Vehicle.wheel[0].GetComponent<Rigidbody2D>().mass);
 		zone.gameObject.SendMessage("OnTriggerEnter2D", player);
 		Assert.False(Vehicle.isGliding);
 		Run("wait 0.6");
