@@ -52,9 +52,9 @@ public class GameMusic
                     if(musicPlaying)
                     {
                         if (source.volume < musicVolume)
-                            source.volume += Time.deltaTime;
+                            source.volume = Mathf.Min(source.volume + Time.deltaTime, musicVolume);
                         else if(source.volume > musicVolume)
-                            source.volume -= Time.deltaTime;
+                            source.volume = Mathf.Max(source.volume - Time.deltaTime, musicVolume);
                     }
                     else
                     { 

@@ -19,7 +19,7 @@ public class Transmission : ScriptableObject
 	public void Init(string displayName)
 	{
 		level = GameSerializer.LoadComponent(displayName + "Transmission");
-		performance = initialPerformance + ((level - 1)*((100-initialPerformance)/(maxLevel-1)));
+		performance = initialPerformance + ((level - 1)*((100-initialPerformance)/Mathf.Max(maxLevel-1, 1)));
 		maxSpeed = initialMaxSpeed + ((level - 1) * maxSpeedArithInc * (1 + maxSpeedGeoInc * (level - 1)));
 		cost = (int)(initialCost + ((level - 1) * costArithInc * (1 + costGeoInc * (level - 1))));
 	}

@@ -265,7 +265,8 @@ public class VehicleMovement2D : MonoBehaviour
             Ending();
         }
 
-        maxPositionAchieved = this.transform.position.x;
+        if (this.transform.position.x > maxPositionAchieved)
+            maxPositionAchieved = this.transform.position.x;
 
         isGrounded = false;
 	}

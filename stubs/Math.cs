@@ -70,6 +70,9 @@ namespace UnityEngine
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Abs(float f) => Math.Abs(f);
+		public static float Min(float a, float b) => Math.Min(a, b);
+		public static float Max(float a, float b) => Math.Max(a, b);
+		public static int Max(int a, int b) => Math.Max(a, b);
 		public static float Sin(float f) => (float)Math.Sin(f);
 	}
 }
