@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class DecorativeWheelBehaviour : MonoBehaviour {
 	
-	private Transform thisTrabsform;
+	private Transform thisTransform;
 	
 	public Transform parentTransform;
 	
 	void Awake () {
-		thisTrabsform=transform;
+		thisTransform=transform;
 	}
 	
 	void Update () {
-		thisTrabsform.rotation=parentTransform.rotation;
+		thisTransform.rotation=parentTransform.rotation;
 	}
 }

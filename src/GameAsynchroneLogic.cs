@@ -8,7 +8,7 @@ public class GameAsynchroneLogic : MonoBehaviour
 	private string sceneTitle;
 	private float sceneTotalTime;
 	private float sceneCounter;
-	private bool endSceneWithFade, beginSceneWIthFade;
+	private bool endSceneWithFade, beginSceneWithFade;
 
 	private bool launchSceneChange;
 
@@ -22,7 +22,7 @@ public class GameAsynchroneLogic : MonoBehaviour
 		sceneTotalTime = 0;
 		sceneCounter = 0;
 		endSceneWithFade = false;
-		beginSceneWIthFade = false;
+		beginSceneWithFade = false;
 
 		launchSceneChange = false;
 	}
@@ -48,7 +48,7 @@ public class GameAsynchroneLogic : MonoBehaviour
 		}
 
 		endSceneWithFade = false;
-		beginSceneWIthFade = true;
+		beginSceneWithFade = true;
 		launchSceneChange = true;
 	}
 
@@ -64,14 +64,14 @@ public class GameAsynchroneLogic : MonoBehaviour
 		sceneColor = color;
 		sceneTotalTime = timeInSeconds;
 		sceneCounter = sceneTotalTime;
-		beginSceneWIthFade = true;
+		beginSceneWithFade = true;
 		
 		while(sceneCounter > 0)
 		{
 			sceneCounter -= Time.deltaTime;
 			yield return null;
 		}
-		beginSceneWIthFade = false;
+		beginSceneWithFade = false;
 	}
 
 	void Update () 
@@ -97,7 +97,7 @@ public class GameAsynchroneLogic : MonoBehaviour
 	void OnGUI()
 	{
 		//screen fade effect
-		if(endSceneWithFade || beginSceneWIthFade)
+		if(endSceneWithFade || beginSceneWithFade)
 		{
 			GUI.color = new Color(sceneColor.r, sceneColor.g, sceneColor.b, sceneCounter/sceneTotalTime);
 			GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), sceneTexture);

@@ -735,7 +735,7 @@ public class GarageUI : MonoBehaviour
     /// </summary>
     private void SetVehicleAttributes()
     {
-        Image compr = transform.FindChild("Vehicle").GetComponent<Image>();
+        Image vehicleImage = transform.FindChild("Vehicle").GetComponent<Image>();
 
         selectedVehicleNumber = objectiveVehicleNumber;
         selectedVehicle = Resources.Load("Vehicles/Prefabs/Vehicle" + objectiveVehicleNumber) as GameObject;
@@ -763,7 +763,7 @@ public class GarageUI : MonoBehaviour
         Resources.Load<Wings>("Scriptable/Wings/" + name + "Wings").Init(name);
 
         Texture2D image = Resources.Load("UI/Garage/GarageVehicle" + selectedVehicleNumber) as Texture2D;
-        compr.overrideSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
+        vehicleImage.overrideSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
 
         AdaptComponents();
         // Every committed switch is persisted, so Awake reopens the garage on the last vehicle
@@ -806,11 +806,11 @@ public class GarageUI : MonoBehaviour
     public void OpenOptions()
     {
         GameObject black = transform.FindChild("Black Panel").gameObject;
-        GameObject lockm = transform.FindChild("Black Panel").FindChild("Lock").gameObject;
+        GameObject lockScreen = transform.FindChild("Black Panel").FindChild("Lock").gameObject;
         GameObject options = transform.FindChild("Black Panel").FindChild("Options").gameObject;
 
         black.SetActive(true);
-        lockm.SetActive(false);
+        lockScreen.SetActive(false);
         options.SetActive(true);
     }
 
@@ -886,7 +886,7 @@ public class GarageUI : MonoBehaviour
 	public void OpenPurchases()
 	{
 		GameObject black = transform.FindChild("Black Panel").gameObject;
-		GameObject lockm = transform.FindChild("Black Panel").FindChild("Lock").gameObject;
+		GameObject lockScreen = transform.FindChild("Black Panel").FindChild("Lock").gameObject;
 		GameObject purchases = transform.FindChild("Black Panel").FindChild("Purchases").gameObject;
 
         int numOfUnlockedVehicles = 0;
@@ -907,7 +907,7 @@ public class GarageUI : MonoBehaviour
         purchases.transform.FindChild("Buy3").FindChild("Coins").GetComponent<Text>().text = (30000 * numOfUnlockedVehicles).ToString();
 
 		black.SetActive(true);
-		lockm.SetActive(false);
+		lockScreen.SetActive(false);
 		purchases.SetActive(true);
 	}
 

@@ -18,10 +18,10 @@ public class SelectTrackLogic : MonoBehaviour
 
 	void Start () 
 	{
-		AudioClip x = Resources.Load("Audio/Music/MainMenu") as AudioClip;
+		AudioClip clip = Resources.Load("Audio/Music/MainMenu") as AudioClip;
 		if(!GameMusic.musicPlaying)
 		{
-			GameMusic.PlayWithFadeIn(music, x, GameMusic.AudioType.Music);
+			GameMusic.PlayWithFadeIn(music, clip, GameMusic.AudioType.Music);
 		}
 	}
 	

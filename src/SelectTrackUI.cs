@@ -158,10 +158,10 @@ public class SelectTrackUI : MonoBehaviour {
 			Application.Quit();
 		}
 	}
-	public void AcceptDenyExit(bool order){
+	public void AcceptDenyExit(bool accept){
 
-		if(order) Application.Quit();
-		if(!order) { 
+		if(accept) Application.Quit();
+		if(!accept) { 
 			transform.FindChild("Black Panel").FindChild("Exit Screen").gameObject.SetActive(false);
 			SetTrackAvailability();
 			
@@ -273,18 +273,18 @@ public class SelectTrackUI : MonoBehaviour {
 
 		// The direction is -1 or +1 from the arrows, or 0 to refresh. The result is clamped to
 		// tracks 1..8.
-		int aux=selectedTrack+direction;
+		int newTrackNumber=selectedTrack+direction;
 
-		if(aux<1) aux=1;
-		if(aux>8) aux=8;
+		if(newTrackNumber<1) newTrackNumber=1;
+		if(newTrackNumber>8) newTrackNumber=8;
 
-		objectiveTrack=aux;
+		objectiveTrack=newTrackNumber;
 
 		var objectiveTexture = Resources.Load("UI/TracksSelection/Track"+objectiveTrack) as Texture2D;
 		imageObjective.overrideSprite=(Sprite)Sprite.Create(objectiveTexture, new Rect(0,0, objectiveTexture.width, objectiveTexture.height), new Vector2(0,0));
 
 		// The choice is saved at once, before the slide animation finishes.
-		GameSerializer.SaveSelectedTrack(aux);
+		GameSerializer.SaveSelectedTrack(newTrackNumber);
 
 		SetTrackAvailability();
 
@@ -292,8 +292,8 @@ public class SelectTrackUI : MonoBehaviour {
 		var rightArrow=transform.FindChild("Right Arrow").gameObject;
 
 		// The arrows are hidden at the ends of the 1..8 range.
-		if(aux==1) {leftArrow.SetActive(false);} else {leftArrow.SetActive(true);}
-		if(aux==8) {rightArrow.SetActive(false);} else {rightArrow.SetActive(true);}
+		if(newTrackNumber==1) {leftArrow.SetActive(false);} else {leftArrow.SetActive(true);}
+		if(newTrackNumber==8) {rightArrow.SetActive(false);} else {rightArrow.SetActive(true);}
 	}
 	public void UnlockTrack(){
 
@@ -355,9 +355,9 @@ public class SelectTrackUI : MonoBehaviour {
 	}
 	public void CloseOptions(){
 		
-		GameObject continueScreen=transform.FindChild("Black Panel").FindChild("Exit Screen").gameObject;
+		GameObject exitScreen=transform.FindChild("Black Panel").FindChild("Exit Screen").gameObject;
 		GameObject optionsScreen=transform.FindChild("Black Panel").FindChild("Options").gameObject;
-		continueScreen.SetActive(false);
+		exitScreen.SetActive(false);
 		optionsScreen.SetActive(false);
 		SetTrackAvailability();
 		
@@ -401,19 +401,19 @@ public class SelectTrackUI : MonoBehaviour {
 		GameObject unlockScreen=transform.FindChild("Black Panel").FindChild("Unlock").gameObject;
 		GameObject purchaseScreen=transform.FindChild("Black Panel").FindChild("Purchases").gameObject;
 
-		int price=0;
+		int carsUnlocked=0;
 
 		// Coin packs scale with the number of unlocked vehicles. With 3 unlocked, the video pays
 		// 3000 and Buy1 pays 10500. With none unlocked, every pack shows 0.
 		for(int i=0;i<GameGlobals.unlockedVehicle.Length;i++) { 
 			if(GameGlobals.unlockedVehicle[i]==1) { 
-				price++;
+				carsUnlocked++;
 			}
 		}
-		purchaseScreen.transform.FindChild("Video").FindChild("Coins").GetComponent<Text>().text=(1000*price).ToString();
-		purchaseScreen.transform.FindChild("Buy1").FindChild("Coins").GetComponent<Text>().text=(3500*price).ToString();
-		purchaseScreen.transform.FindChild("Buy2").FindChild("Coins").GetComponent<Text>().text=(10000*price).ToString();
-		purchaseScreen.transform.FindChild("Buy3").FindChild("Coins").GetComponent<Text>().text=(30000*price).ToString();
+		purchaseScreen.transform.FindChild("Video").FindChild("Coins").GetComponent<Text>().text=(1000*carsUnlocked).ToString();
+		purchaseScreen.transform.FindChild("Buy1").FindChild("Coins").GetComponent<Text>().text=(3500*carsUnlocked).ToString();
+		purchaseScreen.transform.FindChild("Buy2").FindChild("Coins").GetComponent<Text>().text=(10000*carsUnlocked).ToString();
+		purchaseScreen.transform.FindChild("Buy3").FindChild("Coins").GetComponent<Text>().text=(30000*carsUnlocked).ToString();
 
 		blackPanel.SetActive(true);
 		unlockScreen.SetActive(false);

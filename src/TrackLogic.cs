@@ -39,18 +39,18 @@ public class TrackLogic : MonoBehaviour
 	void Start()
 	{
 		physMaterialDerivated.friction = physMaterial.friction * vehicle.wheelGrip / 100f;
-		AudioClip x;
+		AudioClip clip;
 		if(GameFlow.stageType == GameFlow.StageType.Story)
 		{
-			x = Resources.Load("Audio/Music/Story") as AudioClip;
+			clip = Resources.Load("Audio/Music/Story") as AudioClip;
 		}
 		else
 		{
-			x = Resources.Load("Audio/Music/Challenge") as AudioClip;
+			clip = Resources.Load("Audio/Music/Challenge") as AudioClip;
 		}
 		if(!GameMusic.musicPlaying)
 		{
-			GameMusic.PlayWithFadeIn(music, x, GameMusic.AudioType.Music);
+			GameMusic.PlayWithFadeIn(music, clip, GameMusic.AudioType.Music);
 		}
 	}
 	

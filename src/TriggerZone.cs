@@ -35,10 +35,10 @@ public class TriggerZone : MonoBehaviour
             zonesGroup = GameObject.FindGameObjectWithTag("Zone").transform;
         else
         {
-            GameObject tmp = new GameObject("Zones");
-            tmp.tag = "Zone";
-            tmp.transform.position = Vector3.zero;
-            zonesGroup = tmp.transform;
+            GameObject zones = new GameObject("Zones");
+            zones.tag = "Zone";
+            zones.transform.position = Vector3.zero;
+            zonesGroup = zones.transform;
         }
         downCounter = 0f;
     }
