@@ -104,7 +104,7 @@ public class SelectTrackUI : MonoBehaviour {
 		// The texture path is built from the number, so track 3 loads "UI/TracksSelection/Track3".
 		var texture = Resources.Load("UI/TracksSelection/Track"+selectedTrack) as Texture2D;
 
-		selectedTrackTransform.GetComponent<Image>().overrideSprite=(Sprite)Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
+		selectedTrackTransform.GetComponent<Image>().overrideSprite=Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
 	}
 
 	void Update(){
@@ -191,11 +191,11 @@ public class SelectTrackUI : MonoBehaviour {
 			if(GameGlobals.challengeRecords[objectiveTrack-1]==1000) { 
 				trackRecordText.text="No record yet";
 			} else { 
-				trackRecordText.text="Personal Time:  "+Mathf.Floor((int)(GameGlobals.challengeRecords[objectiveTrack-1]/60)).ToString("00")+" : "+Mathf.Floor((int)(GameGlobals.challengeRecords[objectiveTrack-1]%60)).ToString("00");
+				trackRecordText.text="Personal Time:  "+Mathf.Floor(GameGlobals.challengeRecords[objectiveTrack-1]/60).ToString("00")+" : "+Mathf.Floor(GameGlobals.challengeRecords[objectiveTrack-1]%60).ToString("00");
 			}
-			trackObjectivesBronze.text="Bronze Time:  "+Mathf.Floor((int)(GameGlobals.bronzeTimes[objectiveTrack-1]/60)).ToString("00")+" : "+Mathf.Floor((int)(GameGlobals.bronzeTimes[objectiveTrack-1]%60)).ToString("00");
-			trackObjectivesSilver.text="Silver Time:  "+Mathf.Floor((int)(GameGlobals.silverTimes[objectiveTrack-1]/60)).ToString("00")+" : "+Mathf.Floor((int)(GameGlobals.silverTimes[objectiveTrack-1]%60)).ToString("00");
-			trackObjectivesGold.text="Gold Time:  "+Mathf.Floor((int)(GameGlobals.goldTimes[objectiveTrack-1]/60)).ToString("00")+" : "+Mathf.Floor((int)(GameGlobals.goldTimes[objectiveTrack-1]%60)).ToString("00");
+			trackObjectivesBronze.text="Bronze Time:  "+Mathf.Floor(GameGlobals.bronzeTimes[objectiveTrack-1]/60).ToString("00")+" : "+Mathf.Floor(GameGlobals.bronzeTimes[objectiveTrack-1]%60).ToString("00");
+			trackObjectivesSilver.text="Silver Time:  "+Mathf.Floor(GameGlobals.silverTimes[objectiveTrack-1]/60).ToString("00")+" : "+Mathf.Floor(GameGlobals.silverTimes[objectiveTrack-1]%60).ToString("00");
+			trackObjectivesGold.text="Gold Time:  "+Mathf.Floor(GameGlobals.goldTimes[objectiveTrack-1]/60).ToString("00")+" : "+Mathf.Floor(GameGlobals.goldTimes[objectiveTrack-1]%60).ToString("00");
 
 			// While challenge mode is locked, the button and its text stay at alpha 100 of 255 and
 			// the lock image is shown.
@@ -243,7 +243,7 @@ public class SelectTrackUI : MonoBehaviour {
 					objectiveTrackTransform.transform.localPosition=Vector3.zero;
 					selectedTrack=objectiveTrack;
 					var texture = Resources.Load("UI/TracksSelection/Track"+selectedTrack) as Texture2D;
-					selectedTrackTransform.GetComponent<Image>().overrideSprite=(Sprite)Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
+					selectedTrackTransform.GetComponent<Image>().overrideSprite=Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
 					selectedTrackTransform.transform.localPosition=Vector3.zero;
 				}
 				
@@ -258,7 +258,7 @@ public class SelectTrackUI : MonoBehaviour {
 					objectiveTrackTransform.transform.localPosition=Vector3.zero;
 					selectedTrack=objectiveTrack;
 					var texture = Resources.Load("UI/TracksSelection/Track"+selectedTrack) as Texture2D;
-					selectedTrackTransform.GetComponent<Image>().overrideSprite=(Sprite)Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
+					selectedTrackTransform.GetComponent<Image>().overrideSprite=Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), new Vector2(0,0));
 					selectedTrackTransform.transform.localPosition=Vector3.zero;
 				}
 			}
@@ -281,7 +281,7 @@ public class SelectTrackUI : MonoBehaviour {
 		objectiveTrack=newTrackNumber;
 
 		var objectiveTexture = Resources.Load("UI/TracksSelection/Track"+objectiveTrack) as Texture2D;
-		imageObjective.overrideSprite=(Sprite)Sprite.Create(objectiveTexture, new Rect(0,0, objectiveTexture.width, objectiveTexture.height), new Vector2(0,0));
+		imageObjective.overrideSprite=Sprite.Create(objectiveTexture, new Rect(0,0, objectiveTexture.width, objectiveTexture.height), new Vector2(0,0));
 
 		// The choice is saved at once, before the slide animation finishes.
 		GameSerializer.SaveSelectedTrack(newTrackNumber);

@@ -28,7 +28,7 @@ public class TrackLogic : MonoBehaviour
 		Time.timeScale = 1;
 		UI = GameObject.FindGameObjectWithTag("UI").GetComponent<TrackUI>();
 		startSpawn = GameObject.FindGameObjectWithTag("Start");
-		selectedVehicle = Instantiate(Resources.Load("Vehicles/Prefabs/Vehicle" + GameSerializer.LoadSelectedVehicle()) as GameObject) as GameObject;
+		selectedVehicle = Instantiate(Resources.Load("Vehicles/Prefabs/Vehicle" + GameSerializer.LoadSelectedVehicle()) as GameObject);
 		GameTrack.trackVehicle = selectedVehicle.GetComponent<VehicleMovement2D>();
 		vehicle = GameTrack.trackVehicle;
 		vehicle.transform.position = startSpawn.transform.position;
