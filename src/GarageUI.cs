@@ -164,8 +164,7 @@ public class GarageUI : MonoBehaviour
             }
         }
 
-        Transform medals;
-        medals = transform.FindChild("Medals");
+        Transform medals = transform.FindChild("Medals");
         medals.FindChild("Gold").FindChild("Number").GetComponent<Text>().text = goldCount.ToString();
         medals.FindChild("Silver").FindChild("Number").GetComponent<Text>().text = silverCount.ToString();
         medals.FindChild("Bronze").FindChild("Number").GetComponent<Text>().text = bronzeCount.ToString();

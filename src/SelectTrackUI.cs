@@ -205,7 +205,7 @@ public class SelectTrackUI : MonoBehaviour {
 				challengeText.color=new Color32(94,117,127,255);
 			} else { 
 				challengeButton.SetActive(true);
-				challengeImage.color=new Color32(255,255,255,100);;
+				challengeImage.color=new Color32(255,255,255,100);
 				challengeText.color=new Color32(94,117,127,100);
 			}
 
@@ -434,8 +434,6 @@ public class SelectTrackUI : MonoBehaviour {
 
 	public void BuyCoins(int num){
 		
-		GameObject surePanel=transform.FindChild("Black Panel").FindChild("Purchases").FindChild("SureDialog").gameObject;
-
 		UnityAnalyticsIntegration unityAnalytics=GameObject.FindGameObjectWithTag("AsynchroneLogic").GetComponent<UnityAnalyticsIntegration>();
 
 		coinsPackSelected=num;

@@ -138,7 +138,6 @@ public class TriggerZone : MonoBehaviour
             switch (zoneType)
             {
                 case ZoneType.Glide:
-                    other.GetComponent<Rigidbody2D>();
                     // Gliding starts at most once per second per zone, because entry resets the
                     // counter to 1.
                     if (downCounter < 0f)

@@ -10,7 +10,6 @@ public class UnityAnalyticsIntegration : MonoBehaviour
 
 	public void SetStartTrack(string mode, int trackNumber)
 	{
-		var start = "Track Start";
 		var startParameters = new Dictionary<string, object>()
 		{
 			{ "Track Played", trackNumber },
@@ -18,12 +17,11 @@ public class UnityAnalyticsIntegration : MonoBehaviour
 			{ "Mode Played", mode }
 		};
 
-		Analytics.CustomEvent(start, startParameters);
+		Analytics.CustomEvent("Track Start", startParameters);
 	}
 
 	public void SetFinishTrack(string mode, int trackNumber)
 	{
-		var finish = "Track Finish";
 		var finishParameters = new Dictionary<string, object>()
 		{
 			{ "Track Played", trackNumber },
@@ -31,28 +29,26 @@ public class UnityAnalyticsIntegration : MonoBehaviour
 			{ "Mode Played", mode }
 		};
 
-		Analytics.CustomEvent(finish, finishParameters);
+		Analytics.CustomEvent("Track Finish", finishParameters);
 	}
 
 	public void CarUnlocked(int num)
 	{
-		var unlock = "Unlocked Car";
 		var unlockParameters = new Dictionary<string, object>()
 		{
 			{ "Car Number", num }
 		};
 
-		Analytics.CustomEvent(unlock, unlockParameters);
+		Analytics.CustomEvent("Unlocked Car", unlockParameters);
 	}
 
 	public void IAPPurchased(string purchase)
 	{
-		var iap = "InAddPurchases";
 		var iapParameters = new Dictionary<string, object>()
 		{
 			{ "Purchased", purchase }
 		};
 
-		Analytics.CustomEvent(iap, iapParameters);
+		Analytics.CustomEvent("InAddPurchases", iapParameters);
 	}
 }

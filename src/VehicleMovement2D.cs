@@ -660,8 +660,6 @@ public class VehicleMovement2D : MonoBehaviour
 
     void OnTriggerStay2D(Collider2D other)
     {
-        new WaitForEndOfFrame();
-
         if (!other.CompareTag("Wheel"))
         {
             // isGrounded is set here and cleared at the end of every FixedUpdate, so it only stays

@@ -223,6 +223,4 @@ namespace UnityEngine
 	public class HideInInspector : Attribute { }
 
 	public class ExecuteInEditMode : Attribute { }
-
-	public class WaitForEndOfFrame { }
 }
